@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Dev_LoadMainMenu : MonoBehaviour {
+    public void DO()
+    {
+        SceneManager.LoadScene(0);
+    }
+}

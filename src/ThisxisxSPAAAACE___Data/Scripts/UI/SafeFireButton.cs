@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class SafeFireButton : MonoBehaviour
+{
+    public void OnPress()
+    {
+        if(!DungeonMaster.instance.UserRequestingPrediction)
+            EventManager.TriggerEvent(GameEvent.FireShot);
+    }
+}
