@@ -65,6 +65,14 @@ public class KeyboardInput : MonoBehaviour
     #region Unity Hooks
     private void OnEnable()
     {
+        DataEventManager.StartListening(angleChangeEvent, OnAngleChangeEvent);
+        DataEventManager.StartListening(powerChangeEvent, OnPowerChangeEvent);
+    }
+
+    private void OnDisable()
+    {
+        DataEventManager.StopListening(angleChangeEvent, OnAngleChangeEvent);
+        DataEventManager.StopListening(powerChangeEvent, OnPowerChangeEvent);
     }
 
     private void Update()    

@@ -79,7 +79,7 @@ public class AIControl : MonoBehaviour {
         foreach (var v in vectors)
         {
             currentWeapon.SetFiringVector(v);
-            physicsStepper = currentWeapon.GetPhysicsStepper(ticks: firstTicks);
+            physicsStepper = currentWeapon.GetPhysicsStepper(numSteps: firstTicks);
             closestPlayers.Add(GetClosestPlayerOnPath(physicsStepper.GetAllPredictionPositions(), v));
 
             if (++runsSinceFrameStart >= runsPerFrame)
@@ -101,7 +101,7 @@ public class AIControl : MonoBehaviour {
         foreach (var v in vectors)
         {
             currentWeapon.SetFiringVector(v);
-            physicsStepper = currentWeapon.GetPhysicsStepper(ticks: secondTicks);
+            physicsStepper = currentWeapon.GetPhysicsStepper(numSteps: secondTicks);
             closestPlayers.Add(GetClosestPlayerOnPath(physicsStepper.GetAllPredictionPositions(), v));
 
             if (++runsSinceFrameStart >= runsPerFrame)

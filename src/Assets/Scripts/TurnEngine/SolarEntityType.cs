@@ -1,0 +1,12 @@
+public enum SolarEntityType
+{
+    StarLarge,
+    StarSmall,
+    StarWhiteDwarf,
+    PlanetLarge,
+    PlanetMedium,
+    PlanetSmall,
+    PlanetRing,
+    AnomalyBlackHole,
+    AnomalyRepulsor
+}

@@ -1,0 +1,10 @@
+namespace PELLERIX.UI
+{
+    public enum ScreenItemType
+    {
+        Panel,
+        Dialog,
+        Layout,
+        Widget
+    }
+}

@@ -1,0 +1,9 @@
+public enum DataGameEvent
+{
+    FiringAngleChange,
+    FiringPowerChange,
+    PredictShotPath,
+    CollisionAtPosition,
+    HyperspaceAtPosition,
+    StationDestroyedAtPosition
+}

@@ -1,0 +1,7 @@
+public enum SpaceStationColours
+{
+    Red = 1,
+    Blue,
+    Green,
+    Orange
+}
