@@ -16,7 +16,9 @@ public static class Program
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            var reply = Game.Run(line);
+            string reply;
+            try { reply = Game.Run(line); }
+            catch (Exception e) { reply = "Error: " + e.Message; } // Unity logs an exception and goes on
             if (!string.IsNullOrEmpty(reply))
                 Console.WriteLine(reply);
         }
@@ -103,7 +105,7 @@ public static class Game
             if (canvas != null && !canvas.enabled) continue;
             var parts = new List<string>();
             var text = go.GetComponent<Text>();
-            if (text != null && text.enabled) parts.Add(text.text);
+            if (text != null && text.enabled) parts.Add(text.color.Equals(Color.white) ? text.text : $"{text.text} {text.color}");
             var image = go.GetComponent<Image>();
             if (image != null && image.enabled) parts.Add($"image {image.sprite?.name ?? "blank"} {image.color}");
             var sprite = go.GetComponent<SpriteRenderer>();

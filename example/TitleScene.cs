@@ -20,7 +20,8 @@ public static class TitleScene
 
         var menu = new GameObject("Menu", typeof(Canvas));
         var panel = Assets.Child(menu, "MainPanel");
-        menu.AddComponent<ScreenManager>().Set("openItems", new List<AScreenItem> { panel.AddComponent<StaticPanel>() });
+        menu.AddComponent<ScreenManager>();
+        panel.AddComponent<StaticPanel>();
 
         for (int seat = 0; seat < 4; seat++)
         {

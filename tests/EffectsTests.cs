@@ -72,7 +72,7 @@ public class EffectsTests : GameTest
     public void The_logo_spins_once_a_click()
     {
         var logo = GameObject.Find("Logo").transform;
-        Run("click TutorialDone", "click Logo", "wait 0.5");
+        Run("click Logo", "wait 0.5");
         Assert.InRange(logo.eulerAngles.z, 170f, 190f);
         Run("click Logo", "wait 0.45");
         Assert.InRange(logo.eulerAngles.z, 330f, 360f);
@@ -83,7 +83,7 @@ public class EffectsTests : GameTest
     [Fact]
     public void Screen_items_set_their_triggers_and_a_closed_item_stops_its_buttons_until_opened()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play();
         var controls = Find<Animator>("FiringControls");
         var postTurn = Find<Animator>("PostTurn");

@@ -16,7 +16,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void States_go_in_order_round_the_seats_and_two_humans_wait_for_next_turn()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play("Play", new Vector2(-6, 0), new Vector2(6, 3));
         Aim(Vector2.down);
         Run("click Fire");
@@ -41,7 +41,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void The_game_ends_when_one_human_is_left_without_bots_and_turns_skip_the_dead()
     {
-        Run("click TutorialDone", "click Player2", "click Player3", "click Player3");
+        Run("click Player2", "click Player3", "click Player3");
         Play("Play", new Vector2(-6, 0), new Vector2(6, 3), new Vector2(0, 5));
         Aim(Vector2.down);
         Run("click Fire");
@@ -154,7 +154,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void Dragging_aims_one_to_two_units_out_and_each_player_keeps_its_aim()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play();
         var station = (Vector2)Player(0).HeldSpaceStation.transform.position;
         var target = GameObject.Find("Target").transform;
@@ -218,7 +218,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void A_boundary_hit_does_not_shake_and_a_shot_that_hits_nothing_ends_after_sixty_seconds()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play("Play", new Vector2(-6, 0), new Vector2(0, 5));
         int shakes = 0;
         EventManager.StartListening(GameEvent.CameraShake_Small, () => shakes++);
@@ -235,7 +235,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void A_bot_searches_then_fires_towards_the_nearest_station()
     {
-        Run("click TutorialDone", "click Bots");
+        Run("click Bots");
         Play("Play", new Vector2(-6, 0), new Vector2(6, 2));
         Aim(Vector2.down);
         Run("click Fire");
@@ -261,7 +261,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void Each_shot_leaves_a_trail_for_its_players_next_turn_and_old_trails_go()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play("Play", new Vector2(-6, 0), new Vector2(6, 3));
         Aim(Vector2.down);
         Turn();
@@ -300,7 +300,7 @@ public class GameFlowTests : GameTest
     [Fact]
     public void Each_hit_cracks_a_planet_further_until_it_breaks_into_asteroids()
     {
-        Run("click TutorialDone", "click Player2");
+        Run("click Player2");
         Play("Play", new Vector2(-6, 0), new Vector2(0, 5));
         var planet = Object.Instantiate(Assets.SolarEntities[SolarEntityType.PlanetLarge], Vector3.zero, Quaternion.identity);
         var cracks = planet.transform.Find("Graphics").Find("Cracks").GetComponent<SpriteRenderer>();

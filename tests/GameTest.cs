@@ -61,7 +61,7 @@ public abstract class GameTest : IDisposable
     // Plays from Title; with `positions`, the level is cleared and the stations are put there, in seat order.
     protected void Play(string button = "Play", params Vector2[] positions)
     {
-        Run("click TutorialDone", "click " + button);
+        Run("click " + button);
         WaitFor("StartRound -> StartTurn");
         if (positions.Length == 0) return;
         GameObject.Find("SolarEntities").SetActive(false);

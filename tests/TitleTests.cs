@@ -12,7 +12,7 @@ public class TitleTests : GameTest
     {
         Assert.Equal(4, StaticData.players.Count);
         Assert.Equal(new[] { "HUMAN", "BOT", "OFF", "OFF" }, new[] { "Player1", "Player2", "Player3", "Player4" }.Select(Text));
-        Run("click TutorialDone", "click Player3");
+        Run("click Player3");
         Assert.Equal("HUMAN", Text("Player3"));
         Run("click Player3");
         Assert.Equal("BOT", Text("Player3"));
@@ -35,7 +35,6 @@ public class TitleTests : GameTest
     [Fact]
     public void Bot_difficulty_steps_by_save_index_wraps_and_is_remembered()
     {
-        Run("click TutorialDone");
         Assert.Equal(new[] { Assets.On, Assets.On, Assets.Off }, Bars("Bots", 3));
         Run("click Bots");
         Assert.Equal(new[] { Assets.On, Assets.On, Assets.On }, Bars("Bots", 3));
@@ -50,7 +49,7 @@ public class TitleTests : GameTest
     [Fact]
     public void Level_options_cycle_show_their_pair_are_saved_on_play_and_give_the_counts()
     {
-        Run("click TutorialDone", "click Stars");
+        Run("click Stars");
         Assert.Equal("MANY", Text("Stars"));
         Run("click Stars", "click Stars", "click SmallerPlanets");
         Assert.Equal(new[] { "NONE", "MANY", "SOME" }, new[] { "Stars", "SmallerPlanets", "LargerPlanets" }.Select(Text));
@@ -67,7 +66,7 @@ public class TitleTests : GameTest
     public void Volume_steps_by_quarters_and_the_music_follows_at_once()
     {
         var music = Find<AudioSource>("MusicSource");
-        Run("click TutorialDone", "click Music");
+        Run("click Music");
         Assert.Equal(0f, music.volume);
         Assert.Equal(new[] { Assets.Off, Assets.Off, Assets.Off, Assets.Off }, Bars("Music", 4));
         Run("click Music", "click Music");
@@ -89,7 +88,7 @@ public class TitleTests : GameTest
     [Fact]
     public void Practice_colour_steps_wraps_and_is_remembered_for_the_practice_station()
     {
-        Run("click TutorialDone", "click Colour");
+        Run("click Colour");
         Assert.Equal("StationBlue1", Find<Image>("ColourStation").sprite.name);
         Run("click Colour", "click Colour", "click Colour", "click Colour");
         Assert.Equal("StationBlue1", Find<Image>("ColourStation").sprite.name);
@@ -102,20 +101,17 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void Tutorial_opens_over_the_menu_on_the_first_start_only()
+    public void Tutorial_opens_on_the_first_start_only()
     {
         Assert.NotNull(GameObject.Find("TutorialDialog"));
-        Assert.Contains("Play can't be clicked here.", Run("click Play"));
         Run("click TutorialDone");
         Assert.Null(GameObject.Find("TutorialDialog"));
-        Assert.True(Find<Button>("Play").IsInteractable());
-
         Restart();
         Assert.Null(GameObject.Find("TutorialDialog"));
     }
 
     [Fact]
-    public void Rating_prompt_opens_once_after_five_games()
+    public void Rating_prompt_opens_once_after_five_games_over_the_dialog_open_before()
     {
         for (int start = 1; start <= 6; start++)
         {
@@ -123,8 +119,11 @@ public class TitleTests : GameTest
             Restart();
         }
         Assert.NotNull(GameObject.Find("RatingDialog"));
+        Assert.Contains("can't be clicked", Run("click TutorialDone")); // the tutorial beneath is closed
         Run("click RateOk");
         Assert.Null(GameObject.Find("RatingDialog"));
+        Run("click TutorialDone");
+        Assert.Null(GameObject.Find("TutorialDialog"));
         Restart();
         Assert.Null(GameObject.Find("RatingDialog"));
     }
@@ -132,7 +131,7 @@ public class TitleTests : GameTest
     [Fact]
     public void Links_hand_their_address_to_a_browser()
     {
-        Run("click TutorialDone", "click Website");
+        Run("click Website");
         Assert.Contains("InAppBrowser: https://www.pellerix.com", Logged);
         Find<OpenURL>("Website").LoadUrlBrowser();
         Find<OpenURL>("Website").LoadGooglePlay();
@@ -142,7 +141,7 @@ public class TitleTests : GameTest
     [Fact]
     public void Play_fades_out_loads_the_arena_after_two_seconds_and_practice_brings_three_targets()
     {
-        Run("click TutorialDone", "click Play", "wait 1");
+        Run("click Play", "wait 1");
         Assert.True(Find<Image>("Fader").color.a > 0.9f);
         Assert.Equal(0f, Find<AudioSource>("MusicSource").volume);
         Run("wait 0.9");
@@ -179,7 +178,7 @@ public class TitleTests : GameTest
     public void Dev_tools_clear_saved_data_post_messages_fire_events_and_set_the_engine()
     {
         Assert.Equal(60, Application.targetFrameRate);
-        Run("click TutorialDone", "click Player3", "click ClearPrefs");
+        Run("click Player3", "click ClearPrefs");
         Restart();
         Assert.Equal("OFF", Text("Player3"));
         Assert.NotNull(GameObject.Find("TutorialDialog"));

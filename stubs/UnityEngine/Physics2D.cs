@@ -10,11 +10,10 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         private Vector2 force;
+        private float angularVelocity; // degrees a second; the mass and inertia are 1
 
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
 
         public Vector2 position
         {
@@ -24,12 +23,12 @@ namespace UnityEngine
 
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass;
+            if (mode == ForceMode2D.Impulse) velocity += f;
             else force += f;
         }
 
         public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) =>
-            angularVelocity += torque * Mathf.Rad2Deg / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
+            angularVelocity += torque * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
 
         public int GetAttachedColliders(Collider2D[] results)
         {
@@ -42,7 +41,7 @@ namespace UnityEngine
 
         internal void Move(float step)
         {
-            velocity += force * step / mass;
+            velocity += force * step;
             force = Vector2.zero;
             position += velocity * step;
             transform.Rotate(0, 0, angularVelocity * step);
@@ -93,8 +92,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
+        internal float distance;
     }
 
     public static class Physics2D
@@ -180,7 +178,7 @@ namespace UnityEngine
                         best = d;
                 }
                 if (best.HasValue)
-                    hits.Add(new RaycastHit2D { collider = c, distance = best.Value, point = origin + dir * best.Value });
+                    hits.Add(new RaycastHit2D { collider = c, distance = best.Value });
             }
             int n = 0;
             foreach (var hit in hits.OrderBy(h => h.distance))

@@ -5,8 +5,8 @@ namespace PELLERIX.UI
 {
     public class ScreenManager : MonoBehaviour
     {
-        //the items open now, the top one last; the scene lists those open at its start
-        [SerializeField] private List<AScreenItem> openItems = new List<AScreenItem>();
+        //the items opened through the manager, the top one last
+        private readonly List<AScreenItem> openItems = new List<AScreenItem>();
 
         //opens an item over the top one, which is closed so that its buttons stop
         public void Open(AScreenItem item)
