@@ -17,12 +17,13 @@ public class ScoringTests : GameTest
     public void A_shot_scores_while_it_flies_and_for_the_station_it_hits_and_the_board_shows_the_winner()
     {
         Play("Play", new Vector2(-10, 0), new Vector2(10, 0));
+        DungeonMaster.instance.NotPredicting = true;
+        Destroy(1, 2);
+        Assert.Null(GameObject.Find("Score1"));
         Aim(new Vector2(1, 0));
         Run("click Fire");
         WaitFor("ShotFired -> ShotHit");
-        Assert.Equal(220, Player(0).Score); // 20 for the half second in flight, 200 for the hit
-        Assert.Null(GameObject.Find("Score1"));
-        Destroy(1, 2);
+        Assert.Equal(220, Player(0).Score); // 20 for the half second in flight, 200 for the hit that ends the game
         Assert.Equal(new[] { "220", "0" }, new[] { "Score1", "Score2" }.Select(Text));
         Assert.Equal(new[] { "StationRed1", "StationBlue1" }, new[] { "Station1", "Station2" }.Select(n => Find<Image>(n).sprite.name));
         Assert.Equal("Highlight", Find<Image>("Score1").sprite.name);
