@@ -208,7 +208,7 @@ public class GameFlowTests : GameTest
         EventManager.StartListening(GameEvent.CameraShake_Small, () => shakes++);
         Aim(new Vector2(1, 0));
         Run("click Fire", "click Fire");
-        Assert.Single(Object.FindObjectsOfType<Projectile>().Where(p => p.name == "Projectile(Clone)"));
+        Assert.Single(Object.FindObjectsOfType<Projectile>(), p => p.name == "Projectile(Clone)");
         WaitFor("ShotFired -> ShotHit", 1);
         Host.Frame();
         Assert.Equal((1, 1), (hits, shakes));
