@@ -67,15 +67,17 @@ public static class ArenaScene
         target.AddComponent<TargetUIInteraction>().Set("_spriteRenderer", target.GetComponent<SpriteRenderer>()).Set("_collider2D", target.GetComponent<CircleCollider2D>());
 
         var controls = Assets.Child(ui, "FiringControls", typeof(Animator));
+        controls.GetComponent<Animator>().state = "Close";
         controls.AddComponent<Layout_ItemBar>().Set("animator", controls.GetComponent<Animator>()).Set("gameEventAnimatorTriggers", new Dictionary<GameEvent, string>
             { { GameEvent.UIShowFiringControls, "open" }, { GameEvent.UIHideFiringControls, "close" } });
-        Assets.Button(controls, "Fire", "Fire", controls.AddComponent<SafeFireButton>().OnPress);
-        Assets.Button(controls, "Hyperspace", "Hyperspace", Fires(controls, GameEvent.HyperspaceStart));
+        var buttons = new[] { Assets.Button(controls, "Fire", "Fire", controls.AddComponent<SafeFireButton>().OnPress).gameObject,
+            Assets.Button(controls, "Hyperspace", "Hyperspace", Fires(controls, GameEvent.HyperspaceStart)).gameObject };
         var none = new GameObject[0];
-        ui.AddComponent<GameObjectEventEnabler>().Set("ToOn_StartTurn", new[] { controls }).Set("ToOn_ShotHit", none).Set("ToOn_HSpaceEnd", none)
-            .Set("ToOff_ShotFired", new[] { controls }).Set("ToOff_HSpaceStart", new[] { controls }).Set("ToOff_EndTurn", none);
+        ui.AddComponent<GameObjectEventEnabler>().Set("ToOn_StartTurn", buttons).Set("ToOn_ShotHit", none).Set("ToOn_HSpaceEnd", none)
+            .Set("ToOff_ShotFired", buttons).Set("ToOff_HSpaceStart", buttons).Set("ToOff_EndTurn", none);
 
         var postTurn = Assets.Child(ui, "PostTurn", typeof(Animator));
+        postTurn.GetComponent<Animator>().state = "Close";
         postTurn.AddComponent<StaticPanel>().Set("animator", postTurn.GetComponent<Animator>()).Set("gameEventAnimatorTriggers", new Dictionary<GameEvent, string>
             { { GameEvent.UIShowPostTurnScreen, "open" }, { GameEvent.State_StartTurn, "close" } });
         Assets.Button(postTurn, "NextTurn", "Next turn", Fires(postTurn, GameEvent.CheckNewTurn));

@@ -74,6 +74,8 @@ public static class Game
     {
         var target = GameObject.Find(name);
         var button = target?.GetComponent<Button>();
+        if (target != null && OffScreen(target))
+            return $"{name} can't be clicked here.";
         if (button != null && button.IsInteractable())
             button.onClick();
         else if (button == null && target?.GetComponent<IPointerClickHandler>() != null)
@@ -102,7 +104,7 @@ public static class Game
         {
             var go = t.gameObject;
             var canvas = go.GetComponentInParent<Canvas>();
-            if (canvas != null && !canvas.enabled) continue;
+            if (canvas != null && !canvas.enabled || OffScreen(go)) continue;
             var parts = new List<string>();
             var text = go.GetComponent<Text>();
             if (text != null && text.enabled) parts.Add(text.color.Equals(Color.white) ? text.text : $"{text.text} {text.color}");
@@ -122,6 +124,9 @@ public static class Game
         var point = Camera.main.WorldToScreenPoint(position);
         return point.x >= 0 && point.x <= UnityEngine.Screen.width && point.y >= 0 && point.y <= UnityEngine.Screen.height;
     }
+
+    // An animator in its Close state has moved what it holds off screen.
+    private static bool OffScreen(GameObject go) => go.GetComponentInParent<Animator>()?.state == "Close";
 
     private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 }

@@ -2,6 +2,7 @@ using System.Linq;
 using PELLERIX.SOD;
 using PELLERIX.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -51,7 +52,7 @@ public class EffectsTests : GameTest
         Run("click Fire");
         var shot = Find<AudioSource>("ShotSound");
         Assert.True(shot.isPlaying);
-        Assert.Null(GameObject.Find("FiringControls"));
+        Assert.Null(GameObject.Find("Fire"));
         WaitFor("ShotFired -> ShotHit");
         Assert.Equal((1, emitted + 1), (shakes, effects.particleCount));
         Run("wait 0.6");
@@ -95,7 +96,7 @@ public class EffectsTests : GameTest
 
         var panel = Find<StaticPanel>("PostTurn");
         panel.Close(null);
-        Assert.Contains("can't be clicked", Run("click NextTurn"));
+        Assert.False(Find<Button>("NextTurn").IsInteractable());
         panel.Open(null);
         Run("click NextTurn");
         Assert.Equal("close", postTurn.triggers.Last());

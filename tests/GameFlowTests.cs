@@ -39,6 +39,25 @@ public class GameFlowTests : GameTest
     }
 
     [Fact]
+    public void Fire_and_hyperspace_are_shown_on_human_turns_and_next_turn_once_a_hot_seat_turn_ends()
+    {
+        Run("click Player2", "click Player3", "click Player3");
+        Play("Play", new Vector2(-6, 0), new Vector2(6, 3), new Vector2(0, 5));
+        Aim(Vector2.down);
+        Assert.Equal("NextTurn can't be clicked here.", Run("click NextTurn"));
+        Turn();
+        Aim(Vector2.down);
+        Turn();
+        Assert.Same(Player(2), DungeonMaster.instance.CurrentPlayer);
+        Assert.Equal("Fire can't be clicked here.\nHyperspace can't be clicked here.", Run("click Fire", "click Hyperspace"));
+        WaitFor("-> EndTurn", 30);
+        Run("click NextTurn");
+        Assert.Contains(Game.Screen(), line => line.StartsWith("Fire:"));
+        Assert.Equal("", Run("click Fire"));
+        Assert.Null(GameObject.Find("Fire"));
+    }
+
+    [Fact]
     public void The_game_ends_when_one_human_is_left_without_bots_and_turns_skip_the_dead()
     {
         Run("click Player2", "click Player3", "click Player3");

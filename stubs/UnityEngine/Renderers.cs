@@ -88,13 +88,20 @@ namespace UnityEngine
         public bool IsName(string name) => name == state;
     }
 
-    // Without an animation controller there is no state to be in; the triggers set are recorded.
+    // With no animation controller, the triggers set are recorded and the state is the one the last trigger names.
     public class Animator : Behaviour
     {
         public List<string> triggers { get; private set; } = new List<string>();
 
-        public void SetTrigger(string name) => triggers.Add(name);
+        // Host-only: the state it is in; the host sets the entry state its controller would have.
+        public string state { get; set; } = "";
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = "" };
+        public void SetTrigger(string name)
+        {
+            triggers.Add(name);
+            state = char.ToUpperInvariant(name[0]) + name.Substring(1);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
     }
 }
