@@ -317,6 +317,18 @@ public class GameFlowTests : GameTest
     }
 
     [Fact]
+    public void A_shot_that_grazes_a_wormhole_goes_through_once_at_most_and_ends_its_turn()
+    {
+        Play("Play", new Vector2(0, -3.901f), new Vector2(-6, 3));
+        int wormholes = 0;
+        EventManager.StartListening(GameEvent.Wormhole, () => wormholes++);
+        Aim(new Vector2(1, 0));
+        Run("click Fire");
+        WaitFor("-> EndTurn", 5);
+        Assert.InRange(wormholes, 0, 1);
+    }
+
+    [Fact]
     public void Each_hit_cracks_a_planet_further_until_it_breaks_into_asteroids()
     {
         Run("click Player2");

@@ -133,7 +133,9 @@ namespace UnityEngine
                     var a = moving[i];
                     if (other == a || other.attachedRigidbody == a.attachedRigidbody || moving.IndexOf(other) >= 0 && moving.IndexOf(other) < i)
                         continue;
-                    if (Distance(Shape(a, shift), Shape(other, shift)) < a.Radius + other.Radius)
+                    // Solid shapes are swept over the step, so fast shots don't pass through thin things; triggers overlap at its end.
+                    var swept = a.isTrigger || other.isTrigger ? null : shift;
+                    if (Distance(Shape(a, swept), Shape(other, swept)) < a.Radius + other.Radius)
                         yield return (a, other);
                 }
         }
