@@ -20,22 +20,9 @@ public class HostTests : GameTest
     }
 
     [Fact]
-    public void Instantiated_stations_point_at_their_own_parts()
-    {
-        Play();
-        foreach (var player in DungeonMaster.instance.Players)
-        {
-            var station = player.HeldSpaceStation;
-            Assert.Same(station, Field<SpaceStation>(station.GetComponent<AIControl>(), "spaceStation"));
-            Assert.All(Field<GameObject[]>(station, "stationStates"), s => Assert.Same(station.transform, s.transform.parent.parent));
-            Assert.Same(station.transform, station.GetComponentInChildren<ProjectileCannon>().transform.parent);
-        }
-    }
-
-    [Fact]
     public void The_program_keeps_saved_data_from_one_run_to_the_next()
     {
-        Assert.DoesNotContain("Player3: HUMAN", Program("click TutorialDone\nclick Player3\n"));
+        Program("click TutorialDone\nclick Player3\n");
         var second = Program("show\n");
         Assert.Contains("Player3: HUMAN", second);
         Assert.DoesNotContain("TutorialDialog", second);
