@@ -67,6 +67,9 @@ public class EffectsTests : GameTest
         Assert.InRange(music.volume, 0.4f, 0.6f);
         Run("wait 2.6");
         Assert.Equal(0f, music.volume);
+        var enabler = Object.FindObjectsOfType<GameObjectEventEnabler>().Single();
+        enabler.enabled = false;
+        Assert.Equal(0, Listeners(enabler));
     }
 
     [Fact]

@@ -16,6 +16,14 @@ public class GameFlowTests : GameTest
     [Fact]
     public void States_go_in_order_round_the_seats_and_two_humans_wait_for_next_turn()
     {
+        int heard = 0, ends = 0;
+        EventManager.StartListening(GameEvent.Wormhole, () => heard++);
+        EventManager.StopListening(GameEvent.Wormhole, () => { }); // not the one listening
+        EventManager.TriggerEvent(GameEvent.Wormhole);
+        DataEventManager.StartListening(DataGameEvent.HyperspaceAtPosition, o => heard++);
+        DataEventManager.StopListening(DataGameEvent.HyperspaceAtPosition, o => { });
+        DataEventManager.TriggerEvent(DataGameEvent.HyperspaceAtPosition, null);
+        Assert.Equal(2, heard);
         Run("click Player2");
         Play("Play", new Vector2(-6, 0), new Vector2(6, 3));
         Aim(Vector2.down);
@@ -29,7 +37,13 @@ public class GameFlowTests : GameTest
         Run("click NextTurn");
         Assert.Same(Player(1), DungeonMaster.instance.CurrentPlayer);
         Aim(Vector2.down);
-        Turn();
+        EventManager.StartListening(GameEvent.EndTurn, () => ends++);
+        Run("click Fire");
+        WaitFor("ShotFired -> ShotHit");
+        Run("wait 0.5");
+        EventManager.TriggerEvent(GameEvent.State_ShotHit); // a second end of shot in the same turn
+        Run("wait 4", "click NextTurn");
+        Assert.Equal(1, ends);
         Assert.Same(Player(0), DungeonMaster.instance.CurrentPlayer);
         Assert.Equal(2, DungeonMaster.instance.CurrentRound);
         var states = new[] { "Null -> StartGame", "StartGame -> StartRound", "StartRound -> StartTurn", "StartTurn -> ShotFired", "ShotFired -> ShotHit",
@@ -212,6 +226,10 @@ public class GameFlowTests : GameTest
         Assert.True(points.Length > 5);
         Assert.All(points, p => Assert.Equal(0f, p.y, 3));
         Assert.InRange(points.Last().x, -1f, -0.45f);
+        var controller = Find<PredictionController>("Prediction");
+        controller.enabled = false;
+        Assert.Equal(0, Listeners(controller));
+        controller.enabled = true;
         Run("click Fire");
         Assert.Equal(0, line.positionCount);
         WaitFor("AI initial aim pass");

@@ -49,6 +49,12 @@ public abstract class GameTest : IDisposable
     protected static void Call(object target, string method, params object[] arguments) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
 
+    // How many listeners the event managers hold for the target.
+    protected static int Listeners(object target) =>
+        new object[] { EventManager.instance, DataEventManager.instance }
+            .SelectMany(m => ((System.Collections.IDictionary)Field<object>(m, "eventDictionary")).Values.Cast<Delegate>())
+            .Count(d => d.GetInvocationList().Any(l => l.Target == target));
+
     // Runs frames until the game logs the text, for at most the given seconds.
     protected void WaitFor(string text, float seconds = 10)
     {

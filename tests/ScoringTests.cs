@@ -30,6 +30,9 @@ public class ScoringTests : GameTest
         Assert.Null(Find<Image>("Score2").sprite);
         Assert.Null(GameObject.Find("Score3"));
         Assert.Null(GameObject.Find("Turns"));
+        var keeper = DungeonMaster.instance.GetComponent<ScoreKeeper>();
+        keeper.enabled = false;
+        Assert.Equal(0, Listeners(keeper));
     }
 
     [Fact]

@@ -20,25 +20,32 @@ public class GameObjectEventEnabler : SerializedMonoBehaviour
 
     private void OnEnable()
     {
-        EventManager.StartListening(GameEvent.State_StartTurn, () => SetObjectsState(ToOn_StartTurn, true));
-        EventManager.StartListening(GameEvent.State_ShotHit, () => SetObjectsState(ToOn_ShotHit, true));
-        EventManager.StartListening(GameEvent.State_HSpaceEnd, () => SetObjectsState(ToOn_HSpaceEnd, true));
+        EventManager.StartListening(GameEvent.State_StartTurn, OnStartTurn);
+        EventManager.StartListening(GameEvent.State_ShotHit, OnShotHit);
+        EventManager.StartListening(GameEvent.State_HSpaceEnd, OnHSpaceEnd);
 
-        EventManager.StartListening(GameEvent.State_ShotFired, () => SetObjectsState(ToOff_ShotFired, false));
-        EventManager.StartListening(GameEvent.State_HSpaceStart, () => SetObjectsState(ToOff_HSpaceStart, false));
-        EventManager.StartListening(GameEvent.State_EndTurn, () => SetObjectsState(ToOff_EndTurn, false));
+        EventManager.StartListening(GameEvent.State_ShotFired, OnShotFired);
+        EventManager.StartListening(GameEvent.State_HSpaceStart, OnHSpaceStart);
+        EventManager.StartListening(GameEvent.State_EndTurn, OnEndTurn);
     }
 
     private void OnDisable()
     {
-        EventManager.StopListening(GameEvent.State_StartTurn, () => SetObjectsState(ToOn_StartTurn, true));
-        EventManager.StopListening(GameEvent.State_ShotHit, () => SetObjectsState(ToOn_ShotHit, true));
-        EventManager.StopListening(GameEvent.State_HSpaceEnd, () => SetObjectsState(ToOn_HSpaceEnd, true));
+        EventManager.StopListening(GameEvent.State_StartTurn, OnStartTurn);
+        EventManager.StopListening(GameEvent.State_ShotHit, OnShotHit);
+        EventManager.StopListening(GameEvent.State_HSpaceEnd, OnHSpaceEnd);
 
-        EventManager.StopListening(GameEvent.State_ShotFired, () => SetObjectsState(ToOff_ShotFired, false));
-        EventManager.StopListening(GameEvent.State_HSpaceStart, () => SetObjectsState(ToOff_HSpaceStart, false));
-        EventManager.StopListening(GameEvent.State_EndTurn, () => SetObjectsState(ToOff_EndTurn, false));
+        EventManager.StopListening(GameEvent.State_ShotFired, OnShotFired);
+        EventManager.StopListening(GameEvent.State_HSpaceStart, OnHSpaceStart);
+        EventManager.StopListening(GameEvent.State_EndTurn, OnEndTurn);
     }
+
+    private void OnStartTurn() => SetObjectsState(ToOn_StartTurn, true);
+    private void OnShotHit() => SetObjectsState(ToOn_ShotHit, true);
+    private void OnHSpaceEnd() => SetObjectsState(ToOn_HSpaceEnd, true);
+    private void OnShotFired() => SetObjectsState(ToOff_ShotFired, false);
+    private void OnHSpaceStart() => SetObjectsState(ToOff_HSpaceStart, false);
+    private void OnEndTurn() => SetObjectsState(ToOff_EndTurn, false);
 
     private void SetObjectsState(GameObject[] gos, bool isEnabled)
     {

@@ -123,7 +123,7 @@ namespace UnityEngine
         public bool allowSceneActivation { get; set; } = true;
     }
 
-    public class Coroutine { }
+    public class Coroutine { internal object routine; }
 
     public class WaitForEndOfFrame { }
 

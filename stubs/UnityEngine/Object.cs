@@ -137,6 +137,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 
+        public void StopCoroutine(Coroutine routine) => Host.StopCoroutine(routine);
+
         public void Invoke(string methodName, float time) => Host.Invoke(this, methodName, time);
     }
 

@@ -52,9 +52,9 @@ public class DataEventManager
         System.Action<object> thisEvent;
         if (instance.eventDictionary.TryGetValue(eventType, out thisEvent))
         {
-            if (thisEvent.GetInvocationList().Length > 1)
+            thisEvent -= listener;
+            if (thisEvent != null)
             {
-                thisEvent -= listener;
                 instance.eventDictionary[eventType] = thisEvent;
             } else {
                 instance.eventDictionary.Remove(eventType);

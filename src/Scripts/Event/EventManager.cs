@@ -52,9 +52,9 @@ public class EventManager
         System.Action thisEvent;
         if (instance.eventDictionary.TryGetValue(eventType, out thisEvent))
         {
-            if (thisEvent.GetInvocationList().Length > 1)
+            thisEvent -= listener;
+            if (thisEvent != null)
             {
-                thisEvent -= listener;
                 instance.eventDictionary[eventType] = thisEvent;
             }
             else

@@ -15,21 +15,33 @@ public class ScoreKeeper : SerializedMonoBehaviour
     [SerializeField] private int scorePerHit = 200;
 
     private void OnEnable() {
-        EventManager.StartListening(GameEvent.State_ShotFired, () => {timeLastScore = Time.time;});
-        EventManager.StartListening(GameEvent.State_ShotFired, () => {isCollectScorePerSecond = true;});
-        EventManager.StartListening(GameEvent.State_EndTurn, () => {isCollectScorePerSecond = false;});
+        EventManager.StartListening(GameEvent.State_ShotFired, ResetTimeLastScore);
+        EventManager.StartListening(GameEvent.State_ShotFired, StartCollectScore);
+        EventManager.StartListening(GameEvent.State_EndTurn, StopCollectScore);
 
         EventManager.StartListening(GameEvent.StationHitScoreTriggered, AddHitScore);
         EventManager.StartListening(GameEvent.ProjectileTimeScoreTimerTriggered, AddTimedScore);
     }
 
     private void OnDisable() {
-        EventManager.StopListening(GameEvent.State_ShotFired, () => {timeLastScore = Time.time;});
-        EventManager.StopListening(GameEvent.State_ShotFired, () => {isCollectScorePerSecond = true;});
-        EventManager.StartListening(GameEvent.State_EndTurn, () => {isCollectScorePerSecond = false;});
+        EventManager.StopListening(GameEvent.State_ShotFired, ResetTimeLastScore);
+        EventManager.StopListening(GameEvent.State_ShotFired, StartCollectScore);
+        EventManager.StopListening(GameEvent.State_EndTurn, StopCollectScore);
 
         EventManager.StopListening(GameEvent.StationHitScoreTriggered, AddHitScore);
         EventManager.StopListening(GameEvent.ProjectileTimeScoreTimerTriggered, AddTimedScore);
+    }
+
+    private void ResetTimeLastScore() {
+        timeLastScore = Time.time;
+    }
+
+    private void StartCollectScore() {
+        isCollectScorePerSecond = true;
+    }
+
+    private void StopCollectScore() {
+        isCollectScorePerSecond = false;
     }
 
     private void Update() {

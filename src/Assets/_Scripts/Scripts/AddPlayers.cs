@@ -29,7 +29,7 @@ public class AddPlayers : MonoBehaviour
         player2.IsTarget = false;
         player2.IsInGame = true;
         player2.IsAlive = true;
-        player2.IsHuman = true;
+        player2.IsHuman = false;
         StaticData.players.Add(player2);
         
         var player0 = ScriptableObject.CreateInstance<Player>();

@@ -77,7 +77,7 @@ public class DungeonMaster : SerializedMonoBehaviour
         EventManager.StartListening(GameEvent.State_HSpaceStart, OnHyperspace);
         EventManager.StartListening(GameEvent.State_ShotHit, CheckForTurnEnd);
         EventManager.StartListening(GameEvent.State_HSpaceEnd, CheckForTurnEnd);
-        EventManager.StartListening(GameEvent.State_PreWarmTurn, (() => NotPredicting = false));
+        EventManager.StartListening(GameEvent.State_PreWarmTurn, ResetNotPredicting);
         EventManager.StartListening(GameEvent.State_PreWarmTurn, SetupTurn);
     }
 
@@ -91,7 +91,7 @@ public class DungeonMaster : SerializedMonoBehaviour
         EventManager.StopListening(GameEvent.State_HSpaceStart, OnHyperspace);
         EventManager.StopListening(GameEvent.State_ShotHit, CheckForTurnEnd);
         EventManager.StopListening(GameEvent.State_HSpaceEnd, CheckForTurnEnd);
-        EventManager.StopListening(GameEvent.State_PreWarmTurn, (() => NotPredicting = false));
+        EventManager.StopListening(GameEvent.State_PreWarmTurn, ResetNotPredicting);
         EventManager.StopListening(GameEvent.State_PreWarmTurn, SetupTurn);
     }
 
@@ -137,9 +137,12 @@ public class DungeonMaster : SerializedMonoBehaviour
         }
     }
 
+    private Coroutine turnEndCheck;
+
     private void CheckForTurnEnd()
     {
-        StartCoroutine(CheckForTurnEndIn1Sec());
+        if (turnEndCheck != null) StopCoroutine(turnEndCheck);
+        turnEndCheck = StartCoroutine(CheckForTurnEndIn1Sec());
     }
     
     private bool isFirstCheckSuccess = true;
@@ -241,6 +244,11 @@ public class DungeonMaster : SerializedMonoBehaviour
             
             EventManager.TriggerEvent(GameEvent.HyperspaceEnd);
         }
+    }
+
+    private void ResetNotPredicting()
+    {
+        NotPredicting = false;
     }
 
     private void SetupTurn()

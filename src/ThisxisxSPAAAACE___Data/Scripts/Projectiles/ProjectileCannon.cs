@@ -18,18 +18,18 @@ public class ProjectileCannon : MonoBehaviour
 
     #region lifecycle functions
     private void OnEnable() {
-        EventManager.StartListening(GameEvent.State_StartTurn, () => {
-            firedThisTurn = false;
-        });
+        EventManager.StartListening(GameEvent.State_StartTurn, ResetFiredThisTurn);
     }
 
     private void OnDisable() {
-        EventManager.StopListening(GameEvent.State_StartTurn, () => {
-            firedThisTurn = false;
-        });
+        EventManager.StopListening(GameEvent.State_StartTurn, ResetFiredThisTurn);
     }
     #endregion
     #region functions
+    private void ResetFiredThisTurn() {
+        firedThisTurn = false;
+    }
+
     public void SetFiringVector(Vector2 v)
     {
         firingVector = GetAdjustedFiringVector(v);

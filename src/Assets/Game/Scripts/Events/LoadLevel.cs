@@ -7,6 +7,8 @@ using UnityEngine.SceneManagement;
 public class LoadLevel : SerializedMonoBehaviour {
     [SerializeField] [DisableInPlayMode] private Dictionary<GameEvent, string> levelEventsAndNames = new Dictionary<GameEvent, string>();
 
+    private readonly Dictionary<GameEvent, System.Action> levelListeners = new Dictionary<GameEvent, System.Action>();
+
     private bool isLoadingLevel = false;
 
     [SerializeField] [FoldoutGroup("Debug")] private string debugLevelName;
@@ -15,15 +17,17 @@ public class LoadLevel : SerializedMonoBehaviour {
     {
         foreach (var levelEvent in this.levelEventsAndNames)
         {
-            EventManager.StartListening(levelEvent.Key, () => this.LoadGameLevel(levelEvent.Value));
+            System.Action listener = () => this.LoadGameLevel(levelEvent.Value);
+            levelListeners[levelEvent.Key] = listener;
+            EventManager.StartListening(levelEvent.Key, listener);
         }
     }
 
     void OnDisable()
     {
-        foreach (var levelEvent in this.levelEventsAndNames)
+        foreach (var levelEvent in this.levelListeners)
         {
-            EventManager.StopListening(levelEvent.Key, () => LoadGameLevel(levelEvent.Value));
+            EventManager.StopListening(levelEvent.Key, levelEvent.Value);
         }
     }
 

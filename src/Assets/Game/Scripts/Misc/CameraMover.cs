@@ -5,7 +5,7 @@ using Sirenix.OdinInspector;
 public class CameraMover : MonoBehaviour {
     private Sequence moveSequence;
 
-    [FoldoutGroup("Debug")] [AssetList] private CameraMovementValues debugValues;
+    [SerializeField] [FoldoutGroup("Debug")] [AssetList] private CameraMovementValues debugValues;
 
     public void MoveTo(CameraMovementValues data)
     {

@@ -11,46 +11,38 @@ public class PredictionController : MonoBehaviour
     private void OnEnable()
     {
         //projectile dies
-        EventManager.StartListening(GameEvent.State_ShotFired, () => {
-            _emitter.ClearPath();
-        });
+        EventManager.StartListening(GameEvent.State_ShotFired, ClearPath);
 
         //outside events
-        EventManager.StartListening(GameEvent.State_HSpaceStart, () => {
-            _emitter.ClearPath();
-        });
+        EventManager.StartListening(GameEvent.State_HSpaceStart, ClearPath);
 
         //main event triggers
-        DataEventManager.StartListening(DataGameEvent.PredictShotPath, (object obj) => {
-
-            PredictPath((PhysicsStepper) obj);
-
-        });
+        DataEventManager.StartListening(DataGameEvent.PredictShotPath, OnPredictShotPath);
     }
 
     private void OnDisable() 
     {
         //projectile dies
-        EventManager.StopListening(GameEvent.FireShot, () => 
-        {
-            _emitter.ClearPath();
-        });
+        EventManager.StopListening(GameEvent.State_ShotFired, ClearPath);
 
         //outside events
-        EventManager.StopListening(GameEvent.State_HSpaceStart, () => 
-        {
-            _emitter.ClearPath();
-        });
+        EventManager.StopListening(GameEvent.State_HSpaceStart, ClearPath);
 
         //main event triggers
-        DataEventManager.StopListening(DataGameEvent.PredictShotPath, (object obj) => {
-
-            PredictPath((PhysicsStepper) obj);
-
-        });
+        DataEventManager.StopListening(DataGameEvent.PredictShotPath, OnPredictShotPath);
     }
 
     #region private functions
+
+    void ClearPath()
+    {
+        _emitter.ClearPath();
+    }
+
+    void OnPredictShotPath(object obj)
+    {
+        PredictPath((PhysicsStepper) obj);
+    }
 
     //start path rendering
     void PredictPath(PhysicsStepper stepper)
