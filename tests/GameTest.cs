@@ -49,7 +49,7 @@ public abstract class GameTest : IDisposable
     protected static void Call(object target, string method, params object[] arguments) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
 
-    // How many listeners the event managers hold for the target.
+    // How many events the event managers have the target listening to.
     protected static int Listeners(object target) =>
         new object[] { EventManager.instance, DataEventManager.instance }
             .SelectMany(m => ((System.Collections.IDictionary)Field<object>(m, "eventDictionary")).Values.Cast<Delegate>())
