@@ -74,7 +74,7 @@ public class SpaceStation : SerializedMonoBehaviour
             {
                 float chanceToHyperspace = Owner.IsTarget ? 0 : Random.Range(0, 100);
 
-                Owner.AIWantsToHSpaceNextTurn = chanceToHyperspace < 65f ? true : false;
+                Owner.AIWantsToHSpaceNextTurn = chanceToHyperspace < 65f;
 
                 EventManager.TriggerEvent(GameEvent.Interaction_SpaceStationHit);
             }

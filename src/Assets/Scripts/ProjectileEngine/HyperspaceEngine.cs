@@ -73,7 +73,7 @@ public class HyperspaceEngine : MonoBehaviour
                         continue;
                     }
 
-                    isBadPosition = rayHit.collider.tag == "SpaceStation" ? true : false;
+                    isBadPosition = rayHit.collider.tag == "SpaceStation";
                     break;
                 }
 

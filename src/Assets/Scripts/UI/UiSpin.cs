@@ -8,7 +8,7 @@ public class UiSpin : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData e)
     {
-        if (tweener == null || tweener != null && !tweener.IsPlaying())
+        if (tweener == null || !tweener.IsPlaying())
         {
             var rectTransform = GetComponent<RectTransform>();
 

@@ -110,7 +110,7 @@ public class DungeonMaster : SerializedMonoBehaviour
 
     private void SetupPlayers()
     {
-        Players = StaticData.players.Where(p => p.IsInGame == true).ToList();
+        Players = StaticData.players.Where(p => p.IsInGame).ToList();
         if (Players[1].IsTarget)
         {
             isPracticeMode = true;

@@ -30,12 +30,12 @@ public class AIControl : MonoBehaviour {
 
     private void OnEnable()
     {
-        EventManager.StartListening(GameEvent.State_StartTurn, new System.Action(CheckForStart));
+        EventManager.StartListening(GameEvent.State_StartTurn, CheckForStart);
     }
 
     private void OnDisable()
     {
-        EventManager.StopListening(GameEvent.State_StartTurn, new System.Action(CheckForStart));
+        EventManager.StopListening(GameEvent.State_StartTurn, CheckForStart);
     }
 
     private void CheckForStart()

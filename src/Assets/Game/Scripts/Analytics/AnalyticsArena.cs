@@ -25,13 +25,13 @@ public class AnalyticsArena : MonoBehaviour {
 
     private void OnEnable()
     {
-        EventManager.StartListening(GameEvent.State_EndGame, new System.Action(this.EndGame));
+        EventManager.StartListening(GameEvent.State_EndGame, EndGame);
         EventManager.StartListening(GameEvent.State_EndGame, FramerateData);
     }
 
     private void OnDisable()
     {
-        EventManager.StopListening(GameEvent.State_EndGame, new System.Action(this.EndGame));
+        EventManager.StopListening(GameEvent.State_EndGame, EndGame);
         EventManager.StopListening(GameEvent.State_EndGame, FramerateData);
     }
 
