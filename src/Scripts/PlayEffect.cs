@@ -29,11 +29,11 @@ public class PlayEffect : MonoBehaviour
 
     private void Play(object data)
     {
-        EffectPosition _data = (EffectPosition)data;
+        EffectPosition effectPosition = (EffectPosition)data;
         // Emit a particle at the right position.
         ParticleSystem.EmitParams emitParams = new ParticleSystem.EmitParams
         {
-            position = _data.position
+            position = effectPosition.position
         };
         _particleSystem.Emit(emitParams, 1);
     }

@@ -67,8 +67,8 @@ public class HyperspaceEngine : MonoBehaviour
                     directionToThisPlayerStation.magnitude, collisionLayers);
                 foreach (RaycastHit2D rayHit in raycasterBuffer.Where((r) => r.collider != null))
                 {
-                    HyperspaceEngine HyperspaceEngine = rayHit.collider.GetComponentInParent<HyperspaceEngine>();
-                    if (HyperspaceEngine != null && HyperspaceEngine == this)
+                    HyperspaceEngine hyperspaceEngine = rayHit.collider.GetComponentInParent<HyperspaceEngine>();
+                    if (hyperspaceEngine != null && hyperspaceEngine == this)
                     {
                         continue;
                     }

@@ -128,8 +128,8 @@ public class TrailKeeper : SerializedMonoBehaviour {
         private int currentTrailIndex;
         private List<TrailDataAndRenderer> trailsData = new List<TrailDataAndRenderer>();
 
-        public PlayerTrailsForRound(LineRenderer _LineRenderer) {
-            AddNewTrail(_LineRenderer);
+        public PlayerTrailsForRound(LineRenderer _lineRenderer) {
+            AddNewTrail(_lineRenderer);
             currentTrailIndex = 0;
         }
 
@@ -137,8 +137,8 @@ public class TrailKeeper : SerializedMonoBehaviour {
             trailsData[currentTrailIndex].AddData(position); //always add to the last trail
         }
 
-        public void BreakTrail(LineRenderer LineRenderer) {
-            AddNewTrail(LineRenderer);
+        public void BreakTrail(LineRenderer lineRenderer) {
+            AddNewTrail(lineRenderer);
             currentTrailIndex++;
         }
 
@@ -155,8 +155,8 @@ public class TrailKeeper : SerializedMonoBehaviour {
             trailsData.Clear();
         }
 
-        private void AddNewTrail(LineRenderer LineRenderer) {
-            trailsData.Add(new TrailDataAndRenderer(LineRenderer));
+        private void AddNewTrail(LineRenderer lineRenderer) {
+            trailsData.Add(new TrailDataAndRenderer(lineRenderer));
         }
     }
 

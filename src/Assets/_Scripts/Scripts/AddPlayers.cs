@@ -32,25 +32,25 @@ public class AddPlayers : MonoBehaviour
         player2.IsHuman = false;
         StaticData.players.Add(player2);
         
-        var player0 = ScriptableObject.CreateInstance<Player>();
-        player0.Colour = SpaceStationColours.Green;
-        player0.Name = "Off";
-        player0.Number = 3;
-        player0.IsTarget = false;
-        player0.IsInGame = false;
-        player0.IsAlive = false;
-        player0.IsHuman = false;
-        StaticData.players.Add(player0);
-        
         var player3 = ScriptableObject.CreateInstance<Player>();
-        player3.Colour = SpaceStationColours.Orange;
+        player3.Colour = SpaceStationColours.Green;
         player3.Name = "Off";
-        player3.Number = 4;
+        player3.Number = 3;
         player3.IsTarget = false;
         player3.IsInGame = false;
         player3.IsAlive = false;
         player3.IsHuman = false;
         StaticData.players.Add(player3);
+        
+        var player4 = ScriptableObject.CreateInstance<Player>();
+        player4.Colour = SpaceStationColours.Orange;
+        player4.Name = "Off";
+        player4.Number = 4;
+        player4.IsTarget = false;
+        player4.IsInGame = false;
+        player4.IsAlive = false;
+        player4.IsHuman = false;
+        StaticData.players.Add(player4);
  
     }
     public void SetupPracticeMode()

@@ -59,9 +59,9 @@ public class PredictionController : MonoBehaviour
             //start position on start
             if(cachePositions.Count > 1)
             {
-                Vector3 starndardStartPosition = DungeonMaster.instance.CurrentPlayer.HeldSpaceStation.transform.position;
+                Vector3 standardStartPosition = DungeonMaster.instance.CurrentPlayer.HeldSpaceStation.transform.position;
 
-                cachePositions[0] = starndardStartPosition + (cachePositions[1] - starndardStartPosition)/2;
+                cachePositions[0] = standardStartPosition + (cachePositions[1] - standardStartPosition)/2;
             }
 
             _emitter.UpdatePath(cachePositions);
