@@ -31,7 +31,7 @@ public class NormaliseBoundarySize : MonoBehaviour {
                                   referenceHeight;
 
         float currentAspectRatio = (float)Screen.width / 
-                                   (float)Screen.height;
+                                   Screen.height;
 
         if (currentAspectRatio != normalAspectRatio)
         {

@@ -27,7 +27,7 @@ public class NormaliseCameraWidth : MonoBehaviour {
     private void SetOrthSize()
     {
         float normalAspectRatio = referenceWidth / referenceHeight;
-        float currentAspectRatio = (float)Screen.width / (float)Screen.height;
+        float currentAspectRatio = (float)Screen.width / Screen.height;
 
         if ((adjustForThinner && currentAspectRatio > normalAspectRatio) ||
             (adjustForFatter && currentAspectRatio < normalAspectRatio))

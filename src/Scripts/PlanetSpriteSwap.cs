@@ -24,7 +24,7 @@ public class PlanetSpriteSwap : MonoBehaviour
 
     private void ChangeSprite()
     {
-        List<Sprite> sprites = new List<Sprite>(); 
+        List<Sprite> sprites;
         spriteReference.variantSprites.TryGetValue(solarEntityType, out sprites);
 
         if (sprites != null && sprites.Count > 0)

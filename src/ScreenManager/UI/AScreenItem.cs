@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Sirenix.OdinInspector;
@@ -28,11 +29,11 @@ public abstract class AScreenItem : SerializedMonoBehaviour {
         #endregion
         #endregion
 
-        [SerializeField, ShowIf("OdinIsAnimatorAttached")] private System.Collections.Generic.Dictionary<GameEvent, string> gameEventAnimatorTriggers = new System.Collections.Generic.Dictionary<GameEvent, string>();
+        [SerializeField, ShowIf("OdinIsAnimatorAttached")] private Dictionary<GameEvent, string> gameEventAnimatorTriggers = new Dictionary<GameEvent, string>();
 
-        [ShowInInspector, HideInEditorMode, DisableInPlayMode] private System.Collections.Generic.Dictionary<Selectable, bool> uiSelectables = new System.Collections.Generic.Dictionary<Selectable, bool>();
+        [ShowInInspector, HideInEditorMode, DisableInPlayMode] private Dictionary<Selectable, bool> uiSelectables = new Dictionary<Selectable, bool>();
 
-        private readonly System.Collections.Generic.Dictionary<GameEvent, System.Action> animatorListeners = new System.Collections.Generic.Dictionary<GameEvent, System.Action>();
+        private readonly Dictionary<GameEvent, System.Action> animatorListeners = new Dictionary<GameEvent, System.Action>();
 
         #region UNITY
         //animator event listeners

@@ -65,7 +65,7 @@ public class ScoreParticleDropper : MonoBehaviour
         EmitParticle();
     }
 
-    [Button(Sirenix.OdinInspector.ButtonSizes.Small)]
+    [Button(ButtonSizes.Small)]
     private void EmitParticle()
     {
         PlayEffect.EffectPosition data = new PlayEffect.EffectPosition(transform.position);

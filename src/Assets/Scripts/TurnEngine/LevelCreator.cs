@@ -136,8 +136,8 @@ public class LevelCreator : SerializedMonoBehaviour {
                     seType != SolarEntityType.StarWhiteDwarf &&
                     seType != SolarEntityType.AnomalyBlackHole)
                 {
-                    Color newColor = new Color((Random.Range(0.8f, 1f)),
-                        (Random.Range(0.8f, 1f)), (Random.Range(0.8f, 1f)));
+                    Color newColor = new Color(Random.Range(0.8f, 1f),
+                        Random.Range(0.8f, 1f), Random.Range(0.8f, 1f));
                     newEntity.transform.Find("Graphics").GetComponent<SpriteRenderer>().color = newColor;
                 }
 

@@ -39,7 +39,7 @@ public class UISoundBar : MonoBehaviour
 
         for (int i = 1; i <= bars.Length; i++)
         {
-            soundLevels[i] = (float)i / (float)bars.Length;
+            soundLevels[i] = (float)i / bars.Length;
         }
     }
     private void ChangeVolume()

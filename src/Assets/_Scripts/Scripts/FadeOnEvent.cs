@@ -74,10 +74,10 @@ public class FadeOnEvent : MonoBehaviour
         canvas.enabled = true;
         currentSequence = DOTween.Sequence();
 
-        var fade = image.DOFade(0, duration).OnComplete((() =>
+        var fade = image.DOFade(0, duration).OnComplete(() =>
         {
             canvas.enabled = false;
-        }));
+        });
 
 
         currentSequence.Insert(0, fade).Play();
@@ -96,9 +96,9 @@ public class FadeOnEvent : MonoBehaviour
         var fade = image.DOFade(1, duration);
         var fadeMusic = musicSource.DOFade(0, duration);
         
-        currentSequence.Insert(0, fade).Insert(0, fadeMusic).Play().OnComplete((() =>
+        currentSequence.Insert(0, fade).Insert(0, fadeMusic).Play().OnComplete(() =>
         {
             EventManager.TriggerEvent(GameEvent.UIFadeOutComplete);
-        }));
+        });
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Sirenix.OdinInspector;
 
 public class UIScoreSetter : MonoBehaviour
 {
@@ -22,23 +23,23 @@ public class UIScoreSetter : MonoBehaviour
     }
 
     [SerializeField]
-    [Sirenix.OdinInspector.Required]
+    [Required]
     private Text text_score;
 
     [SerializeField]
-    [TooltipAttribute("Target mode only")]
+    [Tooltip("Target mode only")]
     private Text text_turns;
 
     [SerializeField]
-    [TooltipAttribute("Target mode only")]
+    [Tooltip("Target mode only")]
     private Text text_avg;
 
     [SerializeField]
-    [Sirenix.OdinInspector.Required]
+    [Required]
     private Image playerImage;
 
     [SerializeField]
-    [Sirenix.OdinInspector.Required]
+    [Required]
     private Image backgroundImage;
 
     [SerializeField]

@@ -87,9 +87,8 @@ public class TargetUIInteraction : MonoBehaviour,
 	#region Private Methods
 	private void SetClampedVector(Vector2 v)
 	{
-        Vector2 clampedVector = v;
-		float clampedMag = Mathf.Clamp(clampedVector.magnitude, minDistFromStation, maxDistFromStation);
-		lastDraggedClampedVector = clampedVector.normalized * clampedMag;
+		float clampedMag = Mathf.Clamp(v.magnitude, minDistFromStation, maxDistFromStation);
+		lastDraggedClampedVector = v.normalized * clampedMag;
         lastDraggedPosition = (Vector2)DungeonMaster.instance.CurrentPlayer.HeldSpaceStation.transform.position + lastDraggedClampedVector; 
 
 		transform.position = lastDraggedPosition;
