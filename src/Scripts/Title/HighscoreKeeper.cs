@@ -9,8 +9,8 @@ public class HighscoreKeeper : MonoBehaviour
     private const string SAVESTRING_NEW = "new_";
     private const int TRUE = 1;
     private const int FALSE = 0;
-    private const int NO_SCORE = -1;
-    private const int NO_TURNS = 10000;
+    public const int NO_SCORE = -1;
+    public const int NO_TURNS = 10000;
 
     //the title shows the highscores; target practice saves them
     [SerializeField] private HighscoreSetter highscoreSetter;

@@ -14,13 +14,13 @@ public class HighscoreSetter : MonoBehaviour
     
     public void SetHighscores(int score, bool highlightScore, int turns, bool highlightTurns, int scorePerTurn, bool highlightScorePerTurn)
     {
-        text_score.text = score <= -1 ? "-" : score.ToString();
+        text_score.text = score <= HighscoreKeeper.NO_SCORE ? "-" : score.ToString();
         if (highlightScore) text_score.color = highlightColour;
 
-        text_turns.text = turns >= 10000 ? "-" : turns.ToString();
+        text_turns.text = turns >= HighscoreKeeper.NO_TURNS ? "-" : turns.ToString();
         if (highlightTurns) text_turns.color = highlightColour;
         
-        text_spt.text = scorePerTurn <= -1 ? "-" : scorePerTurn.ToString();
+        text_spt.text = scorePerTurn <= HighscoreKeeper.NO_SCORE ? "-" : scorePerTurn.ToString();
         if (highlightScorePerTurn) text_spt.color = highlightColour;
 
         if(highlightScore || highlightTurns || highlightScorePerTurn)
